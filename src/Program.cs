@@ -23,7 +23,6 @@ namespace GALLAREN
             // created, so these calls come ahead of constructing the main window.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetDefaultFont(new Font(new FontFamily("Segoe UI"), 9, FontStyle.Regular, GraphicsUnit.Point));
 
             App app = new App();
             MainWindow mainWindow = new MainWindow(app);
@@ -34,7 +33,6 @@ namespace GALLAREN
             mainWindow.Load += (s, e) => ProgramSettings.ApplyWindowSettings(mainWindow);
             mainWindow.FormClosing += (s, e) => ProgramSettings.SaveWindowSettings(mainWindow);
 
-            Debug.WriteLine(Application.HighDpiMode);
             Application.Run(mainWindow);
 
         }

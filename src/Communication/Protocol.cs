@@ -11,7 +11,7 @@ namespace GALLAREN.Communication
     public static class Protocol
     {
         // HELLO COMMANDS
-        public static byte[] HBCommand => Encoding.ASCII.GetBytes("*n......", 0, 8);
+        public static byte[] HBCommand => Encoding.ASCII.GetBytes("*n......".Substring(0, 8));
         public static byte[] HBMatch => Encoding.ASCII.GetBytes("Rensavia");
         public static bool FindHBMatch(byte[] src, int srcLen, out int idx)
         {
@@ -46,7 +46,7 @@ namespace GALLAREN.Communication
             command = "*" + command;
             command = command.PadRight(8, '.');
 
-            return Encoding.ASCII.GetBytes(command, 0, 8);
+            return Encoding.ASCII.GetBytes(command.Substring(0, 8));
         }
 
         public static byte[] PackXF(string command, char frequencyID)
@@ -55,7 +55,7 @@ namespace GALLAREN.Communication
             command = command.PadRight(8, '.');
             command = command.Insert(7, $"{frequencyID}"); // 'L'/'H'
 
-            return Encoding.ASCII.GetBytes(command, 0, 8);
+            return Encoding.ASCII.GetBytes(command.Substring(0, 8));
         }
 
         public static string UnPack(byte[] response)

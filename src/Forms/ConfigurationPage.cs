@@ -1,7 +1,7 @@
 #nullable enable
 using System;
 using System.Windows.Forms;
-using GALLAREN.Communication.Protocol;
+using static GALLAREN.Communication.Protocol;
 using GALLAREN.Forms.Controls;
 using GALLAREN.Utils;
 

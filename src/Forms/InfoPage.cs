@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using GALLAREN.Communication;
-using GALLAREN.Communication.Protocol;
+using static GALLAREN.Communication.Protocol;
 using GALLAREN.Settings;
 using GALLAREN.Utils;
 

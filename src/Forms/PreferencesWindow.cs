@@ -86,7 +86,7 @@ namespace GALLAREN.Forms
             DockEchogramCheckBox.CheckedChanged += PopoutEchogramCheckBox_CheckedChanged;
 
             EchogramPaletteComboBox.Items.AddRange(EchogramPaletteOptions.Keys.ToArray());
-            EchogramPaletteComboBox.SelectedItem = EchogramPaletteOptions.FirstOrDefault(x => x.Value == EchogramPalette).Key;
+            EchogramPaletteComboBox.SelectedItem = EchogramPaletteOptions.FirstOrDefault(x => x.Value == ProgramSettings.EchogramPalette).Key;
             EchogramPaletteComboBox.SelectionChangeCommitted += EchogramPaletteComboBox_SelectionChangeCommitted;
 
             ListenOnlyEnableCheckBox.Checked = ListenOnlyEnabled;
@@ -158,7 +158,7 @@ namespace GALLAREN.Forms
         {
             if (EchogramPaletteComboBox.SelectedItem is string key && EchogramPaletteOptions.TryGetValue(key, out var value))
             {
-                EchogramPalette = value;
+                ProgramSettings.EchogramPalette = value;
             }
         }
 

@@ -25,7 +25,7 @@ namespace GALLAREN.Utils
             this.Tail = 0;
             this.Count = 0;
             this.Data = new T[size];
-            Array.Clear(this.Data);
+            Array.Clear(this.Data, 0, this.Data.Length);
         }
 
         public void Resize(int newSize)
@@ -33,7 +33,7 @@ namespace GALLAREN.Utils
             if (this.Size == newSize) return;
 
             T[] newData = new T[newSize];
-            Array.Clear(newData);
+            Array.Clear(newData, 0, newData.Length);
 
             int newCount = Math.Min(this.Count, newSize);
             int newTail = this.Tail;
@@ -101,11 +101,11 @@ namespace GALLAREN.Utils
             }
         }
 
-        public void Add(T[] src, int srcIdx, int len)
+        public void Add(T[] src, int source_start_index, int len)
         {
             for (int i = 0; i < len; i++) 
             {
-                this.Add(src[srcIdx + i]);
+                this.Add(src[source_start_index + i]);
             }
         }
     }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace GALLAREN.Utils
 {
-    public class ControlHelper
+    public static class ControlHelper
     {
 
         private const int WM_SETREDRAW = 0x000B;
@@ -37,7 +37,7 @@ namespace GALLAREN.Utils
 
 
 
-        public static void InvokeIfRequired(Control control, Action action)
+        public static void InvokeIfRequired(this Control control, Action action)
         {
             if (control.InvokeRequired)
             {

@@ -7,6 +7,12 @@ using System.Threading.Tasks;
 namespace GALLAREN.Utils
 {
     /// <summary>
+    /// The body of a TaskHandler job: it gets the handler's cancellation token and the arguments
+    /// given to Start.
+    /// </summary>
+    public delegate Task TaskRun(CancellationToken cancelToken, params object[] args);
+
+    /// <summary>
     /// Wraps one restartable background job. At most one instance runs per handler, because every
     /// start first cancels and waits for the previous one.
     /// </summary>

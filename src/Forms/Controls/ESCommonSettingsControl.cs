@@ -565,7 +565,7 @@ namespace GALLAREN.Forms.Controls
                         // still shows what the setting actually holds.
                         if (!_settings.MaxDepth_mm.CheckRange(depthInt))
                         {
-                            MessageLog.Write(MessageLog.Level.Warn, $"{_settings.MaxDepth_mm.Name} value ({depthD}) OOB.");
+                            MessageLog.Write(MessageLog.Level.WARNING, $"{_settings.MaxDepth_mm.Name} value ({depthD}) OOB.");
                         }
 
                         // _ignoreChange stops OnControl_InputChanged from writing this
@@ -579,7 +579,7 @@ namespace GALLAREN.Forms.Controls
                     {
                         if (!_settings.PingRate_Hz.CheckRange(pingRateInt))
                         {
-                            MessageLog.Write(MessageLog.Level.Warn, $"{_settings.PingRate_Hz.Name} value ({pingRateInt}) OOB.");
+                            MessageLog.Write(MessageLog.Level.WARNING, $"{_settings.PingRate_Hz.Name} value ({pingRateInt}) OOB.");
                         }
 
                         _ignoreChange = true;
@@ -598,7 +598,7 @@ namespace GALLAREN.Forms.Controls
 
                         if (!_settings.SoundVelocity_mm_s.CheckRange(soundVelInt))
                         {
-                            MessageLog.Write(MessageLog.Level.Warn, $"{_settings.SoundVelocity_mm_s.Name} value ({soundVelD}) OOB.");
+                            MessageLog.Write(MessageLog.Level.WARNING, $"{_settings.SoundVelocity_mm_s.Name} value ({soundVelD}) OOB.");
                         }
 
                         _ignoreChange = true;
@@ -616,7 +616,7 @@ namespace GALLAREN.Forms.Controls
                         int index = OutputFormatCtl.Items.IndexOf(item);
                         if (index == -1)
                         {
-                            MessageLog.Write(MessageLog.Level.Warn, $"{_settings.OutputFormatCode.Name} value ({outputFormatCode}) OOB.");
+                            MessageLog.Write(MessageLog.Level.WARNING, $"{_settings.OutputFormatCode.Name} value ({outputFormatCode}) OOB.");
                             // This inserts "UNKNOWN" at the top only when it is not already the
                             // first item, so repeated unknown values do not stack up copies. The
                             // item stays in the list until the options are reloaded.
@@ -639,7 +639,7 @@ namespace GALLAREN.Forms.Controls
                         int index = BaudRateCtl.Items.IndexOf(item);
                         if (index == -1)
                         {
-                            MessageLog.Write(MessageLog.Level.Warn, $"{_settings.BaudRateCode.Name} value ({baudRateCode}) OOB.");
+                            MessageLog.Write(MessageLog.Level.WARNING, $"{_settings.BaudRateCode.Name} value ({baudRateCode}) OOB.");
                             if (BaudRateCtl.Items.IndexOf("UNKNOWN") != 0)
                             {
                                 BaudRateCtl.Items.Insert(0, "UNKNOWN");

@@ -1,4 +1,4 @@
-using GALLAREN.Communication.Protocol;
+using static GALLAREN.Communication.Protocol;
 using GALLAREN.Settings;
 using GALLAREN.Utils;
 using System;
