@@ -397,7 +397,8 @@ namespace GALLAREN.Communication
 			{
 				// Relies on enum order: only CONNECTION_READY, RECEIVING and SENDING pass this
 				// test, so new states must keep that order.
-				if(state >= SerialCommsState.CONNECTION_READY) // Only send shutdown commands if connection was established
+				// Listen-only sends nothing, so it sends no shutdown commands either.
+				if(state >= SerialCommsState.CONNECTION_READY && !ProgramSettings.ListenOnlyEnabled) // Only send shutdown commands if connection was established
 				{
 					_serial.TryWrite(Protocol.RS232Echogram_Command(false));
 					if(ProgramSettings.AutoSaveEnabled)
