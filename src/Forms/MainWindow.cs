@@ -269,8 +269,8 @@ namespace GALLAREN.Forms
             {
                 Form echogramPopout = new Form { Text = "Echogram", FormBorderStyle = FormBorderStyle.Sizable, StartPosition = FormStartPosition.Manual, Size = new Size(800, 600), Owner = this };
                 echogramPopout.Load += (s, e) => ProgramSettings.ApplyEchogramPopoutSettings(echogramPopout);
+                echogramPopout.FormClosing += OnEchogramPopout_FormClosing;
                 echogramPopout.FormClosing += (s, e) => ProgramSettings.SaveEchogramPopoutSettings(echogramPopout);
-                echogramPopout.FormClosed += OnEchogramPopout_FormClosed;
 
                 _echogramPopout = echogramPopout;
                 Tabs.TabPages.Remove(EchogramTab);
@@ -288,10 +288,10 @@ namespace GALLAREN.Forms
         }
 
         /// <summary>
-        /// A user's close docks the echogram back, so it is never lost; a close because the main
-        /// window closes keeps the preference.
+        /// A user's close docks the echogram back, so it is never lost, before the popout's
+        /// settings are saved; a close because the main window closes keeps the preference.
         /// </summary>
-        private void OnEchogramPopout_FormClosed(object? sender, FormClosedEventArgs e)
+        private void OnEchogramPopout_FormClosing(object? sender, FormClosingEventArgs e)
         {
             if (sender == _echogramPopout && e.CloseReason == CloseReason.UserClosing)
             {
