@@ -98,7 +98,7 @@ namespace GALLAREN.Tests
 
             _app.Comm.Disconnect();
             Assert.True(Wait.For(() => !_app.Comm.IsConnected && !settings.Initialised));
-            Assert.Contains("*X0..... -> OK", device.Log);
+            Assert.True(Wait.For(() => device.Log.Contains("*X0..... -> OK"), 5000), "No shutdown command reached the device.");
         }
 
         [Fact]

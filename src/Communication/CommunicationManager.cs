@@ -305,6 +305,10 @@ namespace GALLAREN.Communication
 
 							if (_serial.BytesToRead == 0)
 							{
+								// A short wait hands the thread back between polls; a bare loop
+								// holds a pool thread and a core, and under Mono the app's other
+								// tasks may then not start.
+								await Task.Delay(1, cancelToken);
 								state = SerialCommsState.SENDING;
 								break;
 							}
