@@ -50,9 +50,9 @@ namespace GALLAREN.Communication
                     case OutputFormatCode.ODOM:
                         return ParseOdom(line);
                     case OutputFormatCode.NMEA_DBT:
-                        return ParseNmeaDepth(line, "DBT");
+                        return ParseNmeaDepth(data, line, "DBT");
                     case OutputFormatCode.NMEA_DBS:
-                        return ParseNmeaDepth(line, "DBS");
+                        return ParseNmeaDepth(data, line, "DBS");
                     case OutputFormatCode.CEESTAR:
                         return ParseCeestar(line);
                     case OutputFormatCode.DESO_25:
@@ -162,18 +162,10 @@ namespace GALLAREN.Communication
         /// "$xxDBT,feet,f,metres,M,fathoms,F*hh" (DBS alike); the checksum is the XOR of the
         /// characters between '$' and '*', as two hex digits.
         /// </summary>
-        private static Message? ParseNmeaDepth(string line, string sentence)
+        private static Message? ParseNmeaDepth(byte[] data, string line, string sentence)
         {
             int star = line.LastIndexOf('*');
-            if (!line.StartsWith("$") || star < 0 || line.Length != star + 3)
-                return null;
-
-            byte checksum = 0;
-            for (int i = 1; i < star; i++)
-                checksum ^= (byte)line[i];
-
-            if (!byte.TryParse(line.Substring(star + 1), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out byte expected) ||
-                checksum != expected)
+            if (!line.StartsWith("$") || star < 0 || line.Length != star + 3 || !NMEACEEEchogram.ValidateChecksum(data))
                 return null;
 
             string[] fields = line.Substring(1, star - 1).Split(',');

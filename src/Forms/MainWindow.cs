@@ -84,7 +84,7 @@ namespace GALLAREN.Forms
             AddReading("Supply:", data.SupplyVoltage_V, () => $"{_app.Settings.Data.SupplyVoltage_V.Value:0.00} V");
             AddReading("Ping Rate:", data.ActualPingRate_Hz, () => $"{_app.Settings.Data.ActualPingRate_Hz.Value:0.0} Hz");
             AddReading("Run Time:", data.TotalRuntime_s, () => FormatRunTime(_app.Settings.Data.TotalRuntime_s.Value));
-            AddReading("Power:", data.PowerStatus, () => FormatPowerStatus(_app.Settings.Data.PowerStatus.Value));
+            AddReading("Power:", data.PowerStatus, FormatPowerStatus);
             ProgramSettings.DistanceUnitChanged += OnProgramSettings_UnitChanged;
             ProgramSettings.TemperatureUnitChanged += OnProgramSettings_UnitChanged;
 
@@ -226,11 +226,10 @@ namespace GALLAREN.Forms
             return $"{(int)time.TotalHours}h {time.Minutes:00}m {time.Seconds:00}s";
         }
 
-        private static string FormatPowerStatus(uint powerStatus)
+        private string FormatPowerStatus()
         {
-            var port = Protocol.GetCOMPortID(powerStatus);
-            string link = port == Protocol.COMPortIDs.USB_1 || port == Protocol.COMPortIDs.USB_2 ? "USB" : "RS-232";
-            return (Protocol.GetPowerFlags(powerStatus).PowerOK ? "OK" : "Fault") + " (" + link + ")";
+            string link = _app.Settings.IsUSBDevice() ? "USB" : "RS-232";
+            return (Protocol.GetPowerFlags(_app.Settings.Data.PowerStatus.Value).PowerOK ? "OK" : "Fault") + " (" + link + ")";
         }
 
         #endregion
