@@ -55,15 +55,30 @@ namespace GALLAREN.Tests
             Assert.False(HasLabel(window, "25.00 m"));
             Assert.Equal(emptyReadings - 3, Wait.AllControls(window).OfType<Label>().Count(l => l.Text == "- - -"));
 
+            // the pages follow the window whichever tab shows
+            TabControl tabs = Wait.AllControls(window).OfType<TabControl>().Single();
+            tabs.SelectedIndex = 1;
+            window.Size = new Size(1100, 760);
+            Application.DoEvents();
+            Assert.Equal(tabs.SelectedTab.ClientSize, window.EchogramPage.Size);
+
+            tabs.SelectedIndex = 2;
             ProgramSettings.EchogramIsPopout = true;
             Form? popout = window.EchogramPage.FindForm();
             Assert.NotSame(window, popout);
             Assert.Equal("Echogram", popout!.Text);
             Assert.DoesNotContain(Wait.AllControls(window).OfType<TabPage>(), t => t.Text == "Echogram");
 
+            // docked back, the tab that showed still shows, and the echogram fills its tab once shown
+            popout.Size = new Size(640, 500);
             ProgramSettings.EchogramIsPopout = false;
             Assert.Same(window, window.EchogramPage.FindForm());
             Assert.True(popout.IsDisposed);
+            Assert.Equal("Info", tabs.SelectedTab.Text);
+            Assert.True(window.InfoPage.Visible && !window.EchogramPage.Visible);
+            tabs.SelectedIndex = 1;
+            Application.DoEvents();
+            Assert.Equal(tabs.SelectedTab.ClientSize, window.EchogramPage.Size);
         }
 
         [Fact]

@@ -99,13 +99,16 @@ namespace GALLAREN.Forms
             // echogram popout
             ProgramSettings.EchogramIsPopoutChanged += OnProgramSettings_EchogramIsPopoutChanged;
             SetEchogramPopout(ProgramSettings.EchogramIsPopout);
+            // Under Mono an owned popout gets no FormClosing when this window closes.
+            FormClosing += (s, e) => ProgramSettings.SaveEchogramPopoutSettings(_echogramPopout);
         }
 
         #region Pages and menu
 
         private void UpdatePagesLayout()
         {
-            Size size = ConfigurationTab.ClientSize;
+            // The page area as it is now: under Mono a tab page that is not showing keeps a stale size.
+            Size size = Tabs.DisplayRectangle.Size;
             // The configuration page scrolls vertically, so its width leaves room for the bar.
             ConfigurationPage.UpdateLayout(size.Width - ConfigurationTab.Padding.Horizontal - SystemInformation.VerticalScrollBarWidth);
             if (_echogramPopout == null)
@@ -274,7 +277,9 @@ namespace GALLAREN.Forms
                 _echogramPopout = echogramPopout;
                 Tabs.TabPages.Remove(EchogramTab);
                 EchogramTab.Controls.Remove(EchogramPage);
-                EchogramPage.Dock = DockStyle.Fill;
+                // Sized as in the tab rather than docked: under Mono an undocked control keeps the
+                // docked size on screen once it shows again.
+                echogramPopout.Layout += OnEchogramPopout_Layout;
                 echogramPopout.Controls.Add(EchogramPage);
                 echogramPopout.Show();
             }
@@ -284,6 +289,12 @@ namespace GALLAREN.Forms
                 DockEchogram();
                 echogramPopout.Close();
             }
+        }
+
+        private void OnEchogramPopout_Layout(object? sender, LayoutEventArgs e)
+        {
+            if (sender == _echogramPopout)
+                EchogramPage.SetLayout(_echogramPopout.ClientSize.Width, _echogramPopout.ClientSize.Height);
         }
 
         /// <summary>
@@ -303,9 +314,11 @@ namespace GALLAREN.Forms
         {
             _echogramPopout!.Controls.Remove(EchogramPage);
             _echogramPopout = null;
-            EchogramPage.Dock = DockStyle.None;
             EchogramTab.Controls.Add(EchogramPage);
+            // The tab that was showing stays selected, as the insert moves it to another index.
+            TabPage selected = Tabs.SelectedTab;
             Tabs.TabPages.Insert(1, EchogramTab);
+            Tabs.SelectedTab = selected;
             UpdatePagesLayout();
         }
 
