@@ -172,7 +172,7 @@ namespace GALLAREN.Forms
             EchogramGroupTable.Controls.Add(label1, 0, 0);
             EchogramGroupTable.Controls.Add(RS232EchogramModeComboBox, 1, 0);
             EchogramGroupTable.Controls.Add(RS232EchogramInfoTxt, 0, 1);
-            EchogramGroupTable.Dock = DockStyle.Fill;
+            EchogramGroupTable.Dock = DockStyle.Top;
             EchogramGroupTable.Location = new Point(16, 43);
             EchogramGroupTable.Margin = new Padding(0);
             EchogramGroupTable.Name = "EchogramGroupTable";

@@ -281,7 +281,7 @@ namespace GALLAREN.Forms
             DiagnosticGroupTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
             DiagnosticGroupTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
             DiagnosticGroupTable.Controls.Add(ListenOnlyEnableCheckBox, 0, 0);
-            DiagnosticGroupTable.Dock = DockStyle.Fill;
+            DiagnosticGroupTable.Dock = DockStyle.Top;
             DiagnosticGroupTable.Location = new Point(16, 43);
             DiagnosticGroupTable.Margin = new Padding(0);
             DiagnosticGroupTable.Name = "DiagnosticGroupTable";
@@ -326,7 +326,7 @@ namespace GALLAREN.Forms
             ConfigGroupTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
             ConfigGroupTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
             ConfigGroupTable.Controls.Add(AutoSaveEnableCheckBox, 0, 0);
-            ConfigGroupTable.Dock = DockStyle.Fill;
+            ConfigGroupTable.Dock = DockStyle.Top;
             ConfigGroupTable.Location = new Point(16, 43);
             ConfigGroupTable.Margin = new Padding(0);
             ConfigGroupTable.Name = "ConfigGroupTable";
@@ -374,7 +374,7 @@ namespace GALLAREN.Forms
             EchogramGroupTable.Controls.Add(DockEchogramCheckBox, 0, 2);
             EchogramGroupTable.Controls.Add(EchogramPaletteComboBox, 1, 3);
             EchogramGroupTable.Controls.Add(RS232EchogramInfoTxt, 0, 1);
-            EchogramGroupTable.Dock = DockStyle.Fill;
+            EchogramGroupTable.Dock = DockStyle.Top;
             EchogramGroupTable.Location = new Point(16, 43);
             EchogramGroupTable.Margin = new Padding(0);
             EchogramGroupTable.Name = "EchogramGroupTable";
@@ -472,7 +472,7 @@ namespace GALLAREN.Forms
             UIGroupTable.Controls.Add(label1, 0, 1);
             UIGroupTable.Controls.Add(DistanceUnitsComboBox, 1, 0);
             UIGroupTable.Controls.Add(TemperatureUnitsComboBox, 1, 1);
-            UIGroupTable.Dock = DockStyle.Fill;
+            UIGroupTable.Dock = DockStyle.Top;
             UIGroupTable.Location = new Point(16, 43);
             UIGroupTable.Margin = new Padding(0);
             UIGroupTable.Name = "UIGroupTable";
