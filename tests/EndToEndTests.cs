@@ -48,6 +48,11 @@ namespace GALLAREN.Tests
             using Simulator device = new("COM91");
             var settings = _app.Settings;
 
+            // the device's line is at 9600: nothing answers at another rate
+            _app.Comm.Connect("COM91", 4800);
+            Assert.True(Wait.For(() => Logged("Connection failed.") && Logged("Disconnected.")));
+            Assert.False(_app.Comm.IsConnected);
+
             _app.Comm.Connect("COM91", 9600);
 
             // identification and settings with their ranges and options
@@ -110,7 +115,8 @@ namespace GALLAREN.Tests
 
             _app.Comm.AutoConnect("COM92");
             Assert.True(Wait.For(() => _app.Settings.Initialised));
-            Assert.True(Logged("Attempting baud 4800 ..."));
+            lock (_messages) Assert.Equal(new[] { "Attempting baud 4800 ...", "Attempting baud 9600 ..." }, _messages.Where(m => m.StartsWith("Attempting")));
+            Assert.Equal(9600, _app.Comm.ActualBaudRate);
 
             common.RequestSaveSettings();
             Assert.True(Wait.For(() => Logged("Settings saved.")));

@@ -3,6 +3,8 @@
 // for itself), answers the 8-byte command frames with the lines that the program's Protocol
 // parsers read, keeps the device's settings, and sends a depth line in the current output format
 // and a $PCEEE echogram sentence for each ping. It prints each command it gets and its answer.
+// Its line rate is its baud setting: while the rate the program set on COM7 differs, it answers
+// nothing and sends no pings, as a real line at the wrong rate carries nothing.
 //
 // Options: --port NAME (COM7), --version X.Y.Z (3.1.2), --activation HF|LF|Dual (Dual),
 // --rs232 (act as an RS-232 device instead of a USB one).
@@ -12,6 +14,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 
@@ -41,9 +44,23 @@ namespace DeviceSimulator
         static int _maxDepth, _pingRate, _soundVelocity, _format, _baudCode, _echogramMode, _pingNo;
         static Channel _hf = new(), _lf = new();
         static FileStream _line = null!;
+        static int _portSide;
 
         static readonly string[] Formats = { "ODOM", "NMEA DBT", "NMEA DBS", "CEESTAR", "DESO 25", "CEEDUCER", "SONARMITE OLD", "SONARMITE NEW", "SONARMITE DFX" };
         static readonly int[] Bauds = { 4800, 9600, 19200, 38400, 57600, 115200 };
+        // glibc's termios speed codes on Linux for those rates
+        static readonly Dictionary<uint, int> SpeedCodes = new() { { 12, 4800 }, { 13, 9600 }, { 14, 19200 }, { 15, 38400 }, { 4097, 57600 }, { 4098, 115200 } };
+
+        const int O_RDONLY_NONBLOCK_NOCTTY = 0x900;
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int open(string path, int flags);
+
+        [DllImport("libc")]
+        static extern int tcgetattr(int fd, byte[] termios);
+
+        [DllImport("libc")]
+        static extern uint cfgetospeed(byte[] termios);
 
         static int Main(string[] args)
         {
@@ -71,6 +88,8 @@ namespace DeviceSimulator
                 Thread.Sleep(50);
 
             _line = new FileStream(deviceSide, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            // The program's side is only ever asked for its rate, never read.
+            _portSide = open(port, O_RDONLY_NONBLOCK_NOCTTY);
             Console.WriteLine($"Device simulator on {port}: {_activation} {_version}, {(_usb ? "USB" : "RS-232")}.");
 
             new Thread(PingLoop) { IsBackground = true }.Start();
@@ -93,6 +112,11 @@ namespace DeviceSimulator
                 {
                     string frame = Encoding.ASCII.GetString(pending.GetRange(start, 8).ToArray());
                     pending.RemoveRange(0, start + 8);
+                    if (!AtDeviceRate(out int rate))
+                    {
+                        Console.WriteLine($"{frame} ignored: the line is at {rate} baud, the device at {Bauds[_baudCode]}.");
+                        continue;
+                    }
                     string[] reply = Answer(frame);
                     Console.WriteLine($"{frame} -> {string.Join(" | ", reply)}");
                     Send(reply);
@@ -108,6 +132,19 @@ namespace DeviceSimulator
             _maxDepth = 70000; _pingRate = 10; _soundVelocity = 1500000; _format = 2; _baudCode = 1; _echogramMode = 0;
             _hf = new Channel { Id = 'H', Blanking = 350, Frequency = 200, Modes = "asm", FrequencyMin = 190, FrequencyMax = 210, BlankingMin = 280, DepthOffset = 0 };
             _lf = new Channel { Id = 'L', Blanking = 1500, Frequency = 33, Modes = "am", FrequencyMin = 30, FrequencyMax = 36, BlankingMin = 500, DepthOffset = 0.16 };
+        }
+
+        /// <summary>
+        /// Whether the rate the program set on its side of the pair (its termios output speed, 0
+        /// when unknown) is the device's.
+        /// </summary>
+        static bool AtDeviceRate(out int rate)
+        {
+            byte[] termios = new byte[64];
+            rate = 0;
+            if (tcgetattr(_portSide, termios) == 0)
+                SpeedCodes.TryGetValue(cfgetospeed(termios), out rate);
+            return rate == Bauds[_baudCode];
         }
 
         static void Send(params string[] lines)
@@ -154,6 +191,7 @@ namespace DeviceSimulator
                     // The sixth format makes the device drop to 9600 baud.
                     return Set(common, 1, Formats.Length, v => { _format = v; if (v == 6) _baudCode = 1; });
                 case 'I':
+                    // The device switches right after this OK, which still goes out at the old rate.
                     return Set(common, 0, Bauds.Length - 1, v => _baudCode = v);
                 case 'x':
                     return Set(common, 0, 1, v => _echogramMode = v);
@@ -271,6 +309,8 @@ namespace DeviceSimulator
             while (true)
             {
                 Thread.Sleep(1000 / Math.Max(1, _pingRate));
+                if (!AtDeviceRate(out _))
+                    continue;
                 try
                 {
                     List<string> lines = DepthLines();
