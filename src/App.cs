@@ -278,7 +278,10 @@ namespace GALLAREN
                             await msgObj.AsyncWaitCompleted(cancelToken);
 
                             attempts++;
-                            if (msgObj.Status == MessageObj.StatusCode.RESPONSE_RECEIVED)
+                            // A reply that parses to fewer than three datasets loads nothing, so
+                            // it counts as a failed try.
+                            if (msgObj.Status == MessageObj.StatusCode.RESPONSE_RECEIVED &&
+                                msgObj.ResponseData is List<object> { Count: >= 3 })
                             {
                                 // This must finish before polling starts: it sets the ranges and
                                 // dictionaries and marks the settings initialised.

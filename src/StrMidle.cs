@@ -50,8 +50,9 @@ namespace GALLAREN
                 }
             }
             // The last slot is copied from its neighbour because rounding can end the loop before
-            // the final output is written. This requires outlen of at least 2.
-            output[outlen - 1] = output[outlen - 2];
+            // the final output is written. A single slot has no neighbour and keeps its value.
+            if (outlen > 1)
+                output[outlen - 1] = output[outlen - 2];
             return 0;
         }
     }

@@ -102,6 +102,16 @@ namespace GALLAREN.Tests
             Assert.True(queue.ReadEchosAsync(ref headers, ref echos, out nEchos, out echoLen, 5));
             Assert.Equal(EchosQueue.MAX_BULK_ECHOS, nEchos);
             Assert.Equal(2, echoLen);
+
+            // a new width drops the unread lines: only the new line is read
+            Assert.True(queue.WriteEchosAsync(new EchogramHeader { PingNo = 7, NumSamples = 4 }, new byte[] { 1, 2, 3, 4 }, 5));
+            Assert.True(queue.ReadEchosAsync(ref headers, ref echos, out nEchos, out echoLen, 5));
+            Assert.Equal((1, 4, 7), (nEchos, echoLen, headers[0].PingNo));
+
+            // lines that can't be written leave their slots free
+            for (int i = 0; i <= EchosQueue.MAX_BUFF_ECHOS; i++)
+                Assert.False(queue.WriteEchosAsync(new EchogramHeader { NumSamples = 4 }, new byte[2], 5));
+            Assert.True(queue.WriteEchosAsync(new EchogramHeader { NumSamples = 4 }, new byte[4], 5));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
+using GALLAREN.Communication;
 using GALLAREN.Forms;
 using GALLAREN.Forms.Controls;
 using GALLAREN.Utils;
@@ -55,6 +57,15 @@ namespace GALLAREN.Tests
             Assert.False(HasLabel(window, "25.00 m"));
             Assert.Equal(emptyReadings - 3, Wait.AllControls(window).OfType<Label>().Count(l => l.Text == "- - -"));
 
+            // entries beyond the int range clip to the setting's maximum
+            app.Settings.Common.PingRate_Hz.Init(10, 1, 20);
+            app.Settings.HF.Gain.Init(50, 0, 100);
+            app.Settings.LF.Gain.Init(50, 0, 100);
+            Wait.AllControls(window).OfType<NumberBox>().Single(n => n.Name == "PingRateCtl").Value = 99999999999;
+            foreach (ESSingleSettingsControl channel in Wait.AllControls(window).OfType<ESSingleSettingsControl>())
+                channel.GainCtl.Value = 99999999999;
+            Assert.Equal((20, 100, 100), (app.Settings.Common.PingRate_Hz.Value, app.Settings.HF.Gain.Value, app.Settings.LF.Gain.Value));
+
             // the pages follow the window whichever tab shows
             TabControl tabs = Wait.AllControls(window).OfType<TabControl>().Single();
             tabs.SelectedIndex = 1;
@@ -79,6 +90,14 @@ namespace GALLAREN.Tests
             tabs.SelectedIndex = 1;
             Application.DoEvents();
             Assert.Equal(tabs.SelectedTab.ClientSize, window.EchogramPage.Size);
+        }
+
+        [Fact]
+        public void EchogramGridEndsAtATinyHeight()
+        {
+            using EchogramControl echogram = new(new App()) { Size = new Size(50, 3) };
+            EchogramHeader[] headers = Enumerable.Repeat(new EchogramHeader { WidthOfScale_mm = 70000, NumSamples = 4 }, 50).ToArray();
+            Assert.True(Task.Run(() => echogram.DrawToBuffer(headers[0], headers, 0, new byte[50 * 4], 0, 4)).Wait(5000));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 using GALLAREN.Utils;
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Text;
 using System.Threading;
@@ -66,8 +66,8 @@ namespace GALLAREN.Communication
 			_serial = new Serial();
 			_serialBuffer = new byte[MAX_SERIAL_BUFF];
 			_serialBufferLen = 0;
-			_messageQ = new Queue<MessageObj>(MAX_CMD_Q);
-			_dataQ = new Queue<byte[]>(MAX_RSP_Q);
+			_messageQ = new ConcurrentQueue<MessageObj>();
+			_dataQ = new ConcurrentQueue<byte[]>();
 			_serialCommsTaskHandler = new TaskHandler("Serial Comms", SerialCommsTask);
 		}
 
@@ -348,6 +348,9 @@ namespace GALLAREN.Communication
 							}
 
 							_serialBufferLen = tail - head; // Update length of incomplete packet
+							// A full buffer without a delimiter can take no more bytes, so it is
+							// dropped and reading goes on.
+							if (_serialBufferLen == MAX_SERIAL_BUFF) _serialBufferLen = 0;
 
 							state = SerialCommsState.SENDING;
 							break;
@@ -419,8 +422,8 @@ namespace GALLAREN.Communication
 		readonly Serial _serial;
 		readonly byte[] _serialBuffer;
 		int _serialBufferLen;
-		readonly Queue<byte[]> _dataQ;
-		readonly Queue<MessageObj> _messageQ;
+		readonly ConcurrentQueue<byte[]> _dataQ;
+		readonly ConcurrentQueue<MessageObj> _messageQ;
 		MessageObj _pendingMessage;
 		readonly TaskHandler _serialCommsTaskHandler;
 		bool _isConnected;

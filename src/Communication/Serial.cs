@@ -75,9 +75,8 @@ namespace GALLAREN.Communication
             try
             {
                 _serialPort.Close();
-                // Returns whether the port is still open after Close, so true here means the
-                // disconnect did not take effect.
-                return _serialPort.IsOpen;
+                // True when the port is closed after Close, as for the other Try methods.
+                return !_serialPort.IsOpen;
             }
             catch (Exception e)
             {

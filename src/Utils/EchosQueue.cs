@@ -59,7 +59,8 @@ namespace GALLAREN.Utils
 
             this._echoBytes = echoBytes;
             // Changing the line length discards all buffered lines and rewinds both indices. The
-            // semaphore counts are not reset here.
+            // discarded lines are no longer ready, so their slots go back to the free count.
+            while (this._readyEchos.Wait(0)) this._freeEchos.Release();
             this._blockOfEchos = new byte[echoBytes * MAX_BUFF_ECHOS];
             this._writeCount = 0;
             this._readCount = 0;
@@ -117,6 +118,8 @@ namespace GALLAREN.Utils
             catch(Exception e)
             {
                 System.Diagnostics.Debug.WriteLine(e.ToString());
+                // The line was not written, so the slot taken for it is free again.
+                this._freeEchos.Release();
             }
             return false;
         }
@@ -130,14 +133,16 @@ namespace GALLAREN.Utils
             // the loop.
             if (this._readyEchos.AvailableWaitHandle.WaitOne(timeout_ms))
             {
-                // Takes a snapshot of the ready count, so lines added during the copy are left for
-                // the next read.
-                int bulkSize = Math.Min(MAX_BULK_ECHOS, this._readyEchos.CurrentCount);
+                int bulkSize;
                 try
                 {
                     // read available echo data up to bulk size
                     lock (_lockObj)
                     {
+                        // Takes a snapshot of the ready count under the lock, where a new width
+                        // may discard lines, so lines added during the copy are left for the next
+                        // read.
+                        bulkSize = Math.Min(MAX_BULK_ECHOS, this._readyEchos.CurrentCount);
                         for (int x = 0; x < bulkSize; x++)
                         {
                             this._readyEchos.Wait();

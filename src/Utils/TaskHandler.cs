@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -37,8 +38,10 @@ namespace GALLAREN.Utils
 
         /// <summary>
         /// Blocks the caller until any earlier run has finished, so calling it from a thread the
-        /// task itself needs can deadlock.
+        /// task itself needs can deadlock. Start and Stop hold the handler's lock, so starts and
+        /// stops from several threads run one after another.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void Start(params object[] args)
         {
             Stop(); // Stop previously running instances.
@@ -58,6 +61,7 @@ namespace GALLAREN.Utils
             Debug.WriteLine($"{TaskName} running ...");
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void Stop()
         {
             Debug.WriteLine($"Begin stopping {TaskName} task ...");

@@ -37,8 +37,15 @@ namespace GALLAREN.Forms.Controls
             // The buffer limit is one pixel larger than the control, so an off-screen buffer of
             // exactly the control's size can be allocated.
             _context.MaximumBuffer = new Size(Width + 1, Height + 1);
+            // The new buffer is allocated before the old one is disposed, so a failed allocation
+            // leaves the previous buffer in use. The window graphics is only needed to allocate.
+            BufferedGraphics grafix;
+            using (Graphics window = CreateGraphics())
+            {
+                grafix = _context.Allocate(window, new Rectangle(0, 0, Width, Height));
+            }
             _grafix?.Dispose();
-            _grafix = _context.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+            _grafix = grafix;
             _grafix.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
             _grafix.Graphics.Clear(EchogramPalette.Colors[0]);
 

@@ -465,7 +465,9 @@ namespace GALLAREN.Forms.Controls
 
                     }
 
-                    int depth_mm = (int)(meters * 1000);
+                    // The product is held inside the int range before the cast, so a huge entry
+                    // clips to the maximum instead of wrapping.
+                    int depth_mm = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, meters * 1000));
 
                     // RangeClip keeps the stored value inside the setting's range, because the
                     // control itself accepts anything between Decimal.MinValue and
@@ -474,7 +476,7 @@ namespace GALLAREN.Forms.Controls
                 }
                 else if (c == PingRateCtl.NumericUpDown)
                 {
-                    int pingRate = (int)PingRateCtl.Value;
+                    int pingRate = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, PingRateCtl.Value));
                     
                     _settings.PingRate_Hz.Value = _settings.PingRate_Hz.RangeClip(pingRate);
                 }
@@ -488,7 +490,7 @@ namespace GALLAREN.Forms.Controls
 
                     // Same truncation as max depth: 1500.0 m/s is stored as 1500000 mm/s. In feet,
                     // 4921.26 ft/s converts to roughly 1500 m/s before it is scaled.
-                    int velocity_mm_s = (int)(velocity_mps * 1000);
+                    int velocity_mm_s = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, velocity_mps * 1000));
 
                     _settings.SoundVelocity_mm_s.Value = _settings.SoundVelocity_mm_s.RangeClip(velocity_mm_s);
                 }

@@ -557,7 +557,7 @@ namespace GALLAREN.Forms.Controls
                     // The decimal is truncated to int, then RangeClip limits it to the setting's
                     // range. The setting may therefore differ from what was typed, and it then
                     // redraws the box.
-                    int v = (int)PulseCyclesCtl.Value;
+                    int v = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, PulseCyclesCtl.Value));
                     _settings.PulseCycles.Value = _settings.PulseCycles.RangeClip(v);
                 }
                 else if (s == PulseCyclesCtlBar)
@@ -567,7 +567,7 @@ namespace GALLAREN.Forms.Controls
                 }
                 else if (s == GainCtl.NumericUpDown)
                 {
-                    int v = (int)GainCtl.Value;
+                    int v = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, GainCtl.Value));
                     // The box and the bar hold shifted gain. GainReverseShift converts it back to
                     // the stored scale before clipping.
                     v = DataHelper.GainReverseShift(v);
@@ -581,7 +581,7 @@ namespace GALLAREN.Forms.Controls
                 }
                 else if (s == ThresholdCtl.NumericUpDown)
                 {
-                    int v = (int)ThresholdCtl.Value;
+                    int v = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, ThresholdCtl.Value));
                     _settings.Threshold.Value = _settings.Threshold.RangeClip(v);
                 }
                 else if (s == ThresholdCtlBar)
@@ -591,7 +591,7 @@ namespace GALLAREN.Forms.Controls
                 }
                 else if (s == FrequencyCtl.NumericUpDown)
                 {
-                    int v = (int)FrequencyCtl.Value;
+                    int v = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, FrequencyCtl.Value));
                     _settings.Frequency_kHz.Value = _settings.Frequency_kHz.RangeClip(v);
                 }
                 else if (s == DraftCtl.NumericUpDown)
@@ -603,7 +603,7 @@ namespace GALLAREN.Forms.Controls
                     {
                         v = DataHelper.Feet_To_Metres(v);
                     }
-                    int i = (int)(v * 1000.0);
+                    int i = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v * 1000.0));
                     _settings.Draft_mm.Value = _settings.Draft_mm.RangeClip(i);
                 }
                 else if (s == IndexCtl.NumericUpDown)
@@ -613,7 +613,7 @@ namespace GALLAREN.Forms.Controls
                     {
                         v = DataHelper.Feet_To_Metres(v);
                     }
-                    int i = (int)(v * 1000.0);
+                    int i = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v * 1000.0));
                     _settings.Index_mm.Value = _settings.Index_mm.RangeClip(i);
                 }
                 else if (s == BlankingCtl.NumericUpDown)
@@ -623,7 +623,7 @@ namespace GALLAREN.Forms.Controls
                     {
                         v = DataHelper.Feet_To_Metres(v);
                     }
-                    int i = (int)(v * 1000.0);
+                    int i = (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v * 1000.0));
                     _settings.Blanking_mm.Value = _settings.Blanking_mm.RangeClip(i);
                 }
             }

@@ -47,8 +47,15 @@ namespace GALLAREN.Forms.Controls
         {
             // One pixel of slack in the buffer limit allows a buffer of the full control size.
             _context.MaximumBuffer = new Size(Width + 1, Height + 1);
+            // The new buffer is allocated before the old one is disposed, so a failed allocation
+            // leaves the previous buffer in use. The window graphics is only needed to allocate.
+            BufferedGraphics grafix;
+            using (Graphics window = CreateGraphics())
+            {
+                grafix = _context.Allocate(window, new Rectangle(0, 0, Width, Height));
+            }
             _grafix?.Dispose();
-            _grafix = _context.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+            _grafix = grafix;
             _grafix.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
             _grafix.Graphics.Clear(EchogramPalette.Colors[0]);
 
@@ -176,9 +183,8 @@ namespace GALLAREN.Forms.Controls
                     }
                 }
 
-                // Pixels per step; a tiny Height could make this 0 and the loop would then never
-                // end.
-                int lineInterval = (int)(Height / max * scaleStep);
+                // Pixels per step, at least 1 so that a tiny Height still ends the loop.
+                int lineInterval = Math.Max(1, (int)(Height / max * scaleStep));
                 _grafix?.Graphics.ResetTransform();
                 double j = 0.0;
                 for (int k = 0; k < Height; k += lineInterval)

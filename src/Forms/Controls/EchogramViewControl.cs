@@ -158,9 +158,9 @@ namespace GALLAREN.Forms.Controls
                     var voltRangeMilliMeters = header.WidthOfScale_mm;
                     // Pixels per millimetre is nCols / WidthOfScale_mm, so the scale start becomes
                     // a column offset: 240 columns over a 60000 mm scale starting at 5000 mm gives
-                    // a shift of 20 columns. A zero WidthOfScale_mm makes the quotient infinite or
-                    // NaN before the cast.
-                    var shiftPx = (int)System.Math.Round(nCols / (double)voltRangeMilliMeters * header.StartOfScale_mm);
+                    // a shift of 20 columns. A row without a scale width is not shifted, as the
+                    // quotient would be infinite or NaN.
+                    var shiftPx = voltRangeMilliMeters == 0 ? 0 : (int)System.Math.Round(nCols / (double)voltRangeMilliMeters * header.StartOfScale_mm);
 
                     if (shiftPx == 0)
                     {

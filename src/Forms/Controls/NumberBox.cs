@@ -74,6 +74,8 @@ namespace GALLAREN.Forms.Controls
 			// Increment must be nonzero or % throws. With Increment 5 and Value 12 the remainder
 			// is 2, so the step shrinks to 2 and lands on 10; from 10 it steps by the full 5.
 			decimal remainder = Value % Increment;
+			// A negative value leaves a negative remainder; from -12 the step is 3, to -15.
+			if (remainder < 0) remainder += Increment;
 			if (remainder > 0)
 			{
 				// Then, condition (value - increment) % increment == 0 will not get met so adjust the increment so that it will get us so.
@@ -90,6 +92,7 @@ namespace GALLAREN.Forms.Controls
 			// With Increment 5 and Value 12 the step becomes 3 and lands on 15; a remainder of 0
 			// keeps the full step.
 			decimal remainder = Value % Increment;
+			if (remainder < 0) remainder += Increment; // from -12 the step is 2, to -10
 			Increment -= remainder; // Hack to ensure that UpButton function will bring value to a state such that (value + increment) % increment == 0 regardless of the current value
 			NumericUpDown.UpButton();
 			Increment = stash;
